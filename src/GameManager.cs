@@ -91,8 +91,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Linear fade from the current volume; the loop exits just before reaching the target, so the
-    /// final step may stop a frame short of it.
+    /// Linear fade from the current volume that ends on the target.
     /// </summary>
     public IEnumerator CrossfadeAudioSourceVolume(AudioSource audSrc, float targetVolume, float duration)
     {
@@ -104,6 +103,7 @@ public class GameManager : MonoBehaviour
             elapsed += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
+        audSrc.volume = targetVolume;
     }
 
     private void UpdateDynamicMusicSystem()
