@@ -68,7 +68,7 @@ public class ItemDragHandler : MonoBehaviour, IPointerDownHandler, IBeginDragHan
         canvasGroup.blocksRaycasts = true;
 
         //  Bounce back function
-        if (draggedItem.transform.position.x - startDragMouseOffset.x < 0 || draggedItem.transform.position.x - startDragMouseOffset.x > Screen.width || draggedItem.transform.position.y + startDragMouseOffset.y < 0 || draggedItem.transform.position.y + startDragMouseOffset.y > Screen.height)
+        if (draggedItem.transform.position.x + startDragMouseOffset.x < 0 || draggedItem.transform.position.x + startDragMouseOffset.x > Screen.width || draggedItem.transform.position.y + startDragMouseOffset.y < 0 || draggedItem.transform.position.y + startDragMouseOffset.y > Screen.height)
         {
             draggedItem.transform.position = startDragPos;
             transform.parent = Dummy.transform;
