@@ -189,10 +189,10 @@ public class BuildIcon : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
             //  Destroy any previous placement mode previews
             foreach (GameObject prefab in buildingPreview.previewObjects)
             {
-                // Only one preview may exist at a time; earlier previews are destroyed but their
-                // entries stay in the list.
+                // Only one preview may exist at a time.
                 Destroy(prefab);
             }
+            buildingPreview.previewObjects.Clear();
 
             //  Create the new placement mode preview and assign it a parent (for sanity sake)
             GameObject clonePreview = Instantiate(myPrefab, proposedBuildingParent.transform.position + proposedBuildingOffset, Quaternion.identity);

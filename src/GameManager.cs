@@ -220,12 +220,11 @@ public class GameManager : MonoBehaviour
 
                         GameObject clone = Instantiate(currentBuildModePrefab, gridTileToReplace.transform.position, Quaternion.identity);
                         clone.transform.parent = terrainTiles_Folder.transform;
-                        // The blank is hidden, not destroyed, and its entry in constructedTiles
-                        // stays.
+                        // The blank is hidden, not destroyed, and the building takes its place in
+                        // constructedTiles.
                         gridTileToReplace.SetActive(false);
-                        // The prefab's component is recorded, not the clone's, so every placement
-                        // of one prefab adds the same reference.
-                        TerrainTile newTile = currentBuildModePrefab.GetComponent<TerrainTile>();
+                        constructedTiles.Remove(gridTileToReplace.GetComponent<TerrainTile>());
+                        TerrainTile newTile = clone.GetComponent<TerrainTile>();
                         constructedTiles.Add(newTile);
 
 
@@ -272,6 +271,7 @@ public class GameManager : MonoBehaviour
         {
             Destroy(prefab);
         }
+        buildingPreview.previewObjects.Clear();
 
         // Returning to the build menu also closes any hover popup left open from the click.
         popup.SetActive(false);

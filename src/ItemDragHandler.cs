@@ -83,9 +83,7 @@ public class ItemDragHandler : MonoBehaviour, IPointerDownHandler, IBeginDragHan
             {
                 foreach (CharacterSlot slot in slotManager.allSlots)
                 {
-                    // Reparents to every slot of matching type; with several matches the last in
-                    // the list wins.
-                    if (slot.slotType == draggedItem.slotType) { draggedItem.transform.parent = slot.transform; }
+                    if (slot == draggedItem.slotIAmWornOn) { draggedItem.transform.parent = slot.transform; }
                 }
             }
 

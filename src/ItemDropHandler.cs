@@ -51,6 +51,12 @@ public class ItemDropHandler : MonoBehaviour, IDropHandler
                         eventData.pointerDrag.GetComponent<RectTransform>().anchoredPosition = dollPosition;
                         mySlot.slotIsOccupied = true;
                         mySlot.wornItem = droppedItem;
+                        // A worn item moved from another slot leaves that slot empty.
+                        if (droppedItem.slotIAmWornOn != null)
+                        {
+                            droppedItem.slotIAmWornOn.slotIsOccupied = false;
+                            droppedItem.slotIAmWornOn.wornItem = null;
+                        }
                         droppedItem.slotIAmWornOn = mySlot;
                         droppedItem.transform.parent = mySlot.transform;
                         droppedItem.GetComponent<ItemDragHandler>().flaggedForUnequip = false;
@@ -97,9 +103,15 @@ public class ItemDropHandler : MonoBehaviour, IDropHandler
                         mySlot.wornItem.transform.parent = droppedItem.GetComponent<ItemDragHandler>().ItemsParent.transform;
                         mySlot.wornItem.transform.position = droppedItem.GetComponent<ItemDragHandler>().startDragPos;
                         mySlot.wornItem = droppedItem;
+                        if (droppedItem.slotIAmWornOn != null)
+                        {
+                            droppedItem.slotIAmWornOn.slotIsOccupied = false;
+                            droppedItem.slotIAmWornOn.wornItem = null;
+                        }
                         droppedItem.GetComponent<ClothesItem>().slotIAmWornOn = mySlot;
                         droppedItem.transform.localPosition = dollPosition;
                         droppedItem.transform.parent = mySlot.transform;
+                        droppedItem.GetComponent<ItemDragHandler>().flaggedForUnequip = false;
 
                         Debug.Log("Dropped item swapped with previously worn item.");
                         gm.PlayRustleSound();

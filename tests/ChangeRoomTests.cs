@@ -32,6 +32,13 @@ public class ChangeRoomTests
         Assert.True(head.slotIsOccupied);
         Assert.Same(cap, head.wornItem);
         Assert.Same(head, cap.slotIAmWornOn);
+        // Two slots of one type: a worn item moved to the other one leaves its old slot empty.
+        Play.Start("mouse 110 160", "drag Cap 610 460 HeadSlot");
+        Slot("TorsoSlot").slotType = SlotType.Head;
+        Play.Run("mouse 600 450", "drag Cap 600 300 TorsoSlot");
+        Assert.Same(Item("Cap"), Slot("TorsoSlot").wornItem);
+        Assert.False(Slot("HeadSlot").slotIsOccupied);
+        Assert.Null(Slot("HeadSlot").wornItem);
     }
 
     [Fact]
@@ -65,6 +72,14 @@ public class ChangeRoomTests
         Assert.Null(Item("Cap").slotIAmWornOn);
         Assert.Equal("Items", Item("Cap").transform.parent.name);
         Assert.Equal(new Vector3(200f, 150f, 0f), Item("Cap").transform.position);
+        // Two slots of one type: a worn item dropped on the other, occupied one is worn there.
+        Play.Start("mouse 110 160", "drag Cap 610 460 HeadSlot");
+        Slot("TorsoSlot").slotType = SlotType.Head;
+        Play.Run("mouse 200 150", "drag Beanie 600 300 TorsoSlot", "mouse 600 450", "drag Cap 600 300 TorsoSlot");
+        Assert.True(Slot("TorsoSlot").slotIsOccupied);
+        Assert.Same(Item("Cap"), Slot("TorsoSlot").wornItem);
+        Assert.Same(Slot("TorsoSlot"), Item("Cap").slotIAmWornOn);
+        Assert.False(Slot("HeadSlot").slotIsOccupied);
     }
 
     [Fact]

@@ -146,7 +146,7 @@ public class CityBuilderTests
         Assert.False(tiles.GetChild(2 * 6 + 1).gameObject.activeSelf);
         Assert.Equal("Farm(Clone)", tiles.GetChild(36).name);
         Assert.Equal(new Vector3(40f, 0f, 20f), tiles.GetChild(36).position);
-        Assert.Equal(37, gm.constructedTiles.Count);
+        Assert.Equal(36, gm.constructedTiles.Count);
         Assert.Equal(new[] { 420, 7, 1, 0 }, new[] { gm.statsDollars, gm.statsPeople, gm.statsHappiness, gm.statsPollution });
         Assert.False(gm.isInPlacementMode);
         Assert.False(gm.popup.activeSelf);
