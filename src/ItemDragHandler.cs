@@ -50,7 +50,7 @@ public class ItemDragHandler : MonoBehaviour, IPointerDownHandler, IBeginDragHan
 
         startDragPos = transform.position;
         // Keeps the grab point under the cursor instead of snapping the item's pivot to it.
-        startDragMouseOffset = (Input.mousePosition) - transform.position;
+        startDragMouseOffset = Input.mousePosition - transform.position;
 
         // Lets raycasts pass through the dragged item so the slot beneath receives OnDrop.
         canvasGroup.blocksRaycasts = false;
@@ -60,7 +60,7 @@ public class ItemDragHandler : MonoBehaviour, IPointerDownHandler, IBeginDragHan
 
     public void OnDrag(PointerEventData eventData)
     {
-        transform.position = (Input.mousePosition) - startDragMouseOffset;
+        transform.position = Input.mousePosition - startDragMouseOffset;
     }
 
     public void OnEndDrag(PointerEventData eventData)
@@ -77,7 +77,7 @@ public class ItemDragHandler : MonoBehaviour, IPointerDownHandler, IBeginDragHan
             gm.PlayRustleSound();
 
             //  If this was the change room, put the worn item back onto the child of its slot
-            draggedItem.GetComponent<ItemDragHandler>().flaggedForUnequip = false;
+            flaggedForUnequip = false;
 
             if (draggedItem.slotIAmWornOn != null)
             {
@@ -106,10 +106,10 @@ public class ItemDragHandler : MonoBehaviour, IPointerDownHandler, IBeginDragHan
                     //  Occupied
                     if (slot.slotIsOccupied == true)
                     {
-                        slot.wornItem.transform.position = draggedItem.GetComponent<ItemDragHandler>().startDragPos;
-                        slot.wornItem.GetComponent<ClothesItem>().slotIAmWornOn = null;
+                        slot.wornItem.transform.position = startDragPos;
+                        slot.wornItem.slotIAmWornOn = null;
                         slot.wornItem = draggedItem;
-                        draggedItem.GetComponent<ClothesItem>().slotIAmWornOn = slot;
+                        draggedItem.slotIAmWornOn = slot;
                         Debug.Log("Dropped item swapped with previously worn item.");
                         gm.PlayRustleSound();
                         matchingSlotCounter++;
@@ -127,8 +127,8 @@ public class ItemDragHandler : MonoBehaviour, IPointerDownHandler, IBeginDragHan
         //  Nullify references
         if (flaggedForUnequip)
         {
-            draggedItem.slotIAmWornOn.GetComponent<CharacterSlot>().slotIsOccupied = false;
-            draggedItem.slotIAmWornOn.GetComponent<CharacterSlot>().wornItem = null;
+            draggedItem.slotIAmWornOn.slotIsOccupied = false;
+            draggedItem.slotIAmWornOn.wornItem = null;
             draggedItem.slotIAmWornOn = null;
             flaggedForUnequip = false;
 

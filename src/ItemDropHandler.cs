@@ -71,7 +71,7 @@ public class ItemDropHandler : MonoBehaviour, IDropHandler
                         // equipped.
                         if (droppedItem.slotIAmWornOn != null)
                         {
-                            droppedItem.transform.parent = droppedItem.GetComponent<ClothesItem>().slotIAmWornOn.transform;
+                            droppedItem.transform.parent = droppedItem.slotIAmWornOn.transform;
                             droppedItem.GetComponent<ItemDragHandler>().flaggedForUnequip = false;
                         }
                     }   
@@ -87,7 +87,7 @@ public class ItemDropHandler : MonoBehaviour, IDropHandler
                         droppedItem.transform.position = droppedItem.GetComponent<ItemDragHandler>().startDragPos;
                         if (droppedItem.slotIAmWornOn != null)
                         {
-                            droppedItem.transform.parent = droppedItem.GetComponent<ClothesItem>().slotIAmWornOn.transform;
+                            droppedItem.transform.parent = droppedItem.slotIAmWornOn.transform;
                             droppedItem.GetComponent<ItemDragHandler>().flaggedForUnequip = false;
                         }
                     }
@@ -95,7 +95,7 @@ public class ItemDropHandler : MonoBehaviour, IDropHandler
                     {
                         // The previously worn item goes back to the shop at where the new item was
                         // picked up.
-                        mySlot.wornItem.GetComponent<ClothesItem>().slotIAmWornOn = null;
+                        mySlot.wornItem.slotIAmWornOn = null;
 
                         // The reparent through Dummy puts the swapped-out item last among Items so
                         // it draws on top.
@@ -108,7 +108,7 @@ public class ItemDropHandler : MonoBehaviour, IDropHandler
                             droppedItem.slotIAmWornOn.slotIsOccupied = false;
                             droppedItem.slotIAmWornOn.wornItem = null;
                         }
-                        droppedItem.GetComponent<ClothesItem>().slotIAmWornOn = mySlot;
+                        droppedItem.slotIAmWornOn = mySlot;
                         droppedItem.transform.localPosition = dollPosition;
                         droppedItem.transform.parent = mySlot.transform;
                         droppedItem.GetComponent<ItemDragHandler>().flaggedForUnequip = false;
